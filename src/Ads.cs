@@ -102,13 +102,13 @@ public class Ads : MonoBehaviour {
         StartCoroutine(WaitToInvite());
     }
     /// <summary>
-    /// Shows the win panel and holds the state at DELAY for half a second before switching to RATE,
-    /// so input handled by state does not act on the rate popup while it is still opening.
+    /// Shows the rate popup in place of the win panel and holds the state at DELAY for half a second
+    /// before switching to RATE, so input handled by state does not act on the popup while it opens.
     /// </summary>
     IEnumerator WaittoOpenRate()
     {
-        GPButtonController.buttoncontroller.RateUI.SetActive(false);
-        GPButtonController.buttoncontroller.WinUI.SetActive(true);
+        GPButtonController.buttoncontroller.RateUI.SetActive(true);
+        GPButtonController.buttoncontroller.WinUI.SetActive(false);
         GameController.action.gameState = Valuables.GameState.DELAY;
         yield return new WaitForSeconds(.5f);
         GameController.action.gameState = Valuables.GameState.RATE;

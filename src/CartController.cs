@@ -42,6 +42,23 @@ public class CartController : MonoBehaviour
         SetcoinNumber(coins);
 
 		SetTextItem();
+		SetEnableButton();
+	}
+
+	void OnEnable()
+	{
+		Vungle.adStartedEvent += adStarted;
+		Vungle.videoViewedEvent += videoViewed;
+		Vungle.adFinishedEvent += adFinished;
+		Vungle.cachedAdAvailableEvent += onCachedAdAvailable;
+	}
+
+	void OnDisable()
+	{
+		Vungle.adStartedEvent -= adStarted;
+		Vungle.videoViewedEvent -= videoViewed;
+		Vungle.adFinishedEvent -= adFinished;
+		Vungle.cachedAdAvailableEvent -= onCachedAdAvailable;
 	}
 
     void SetcoinNumber(int coins)

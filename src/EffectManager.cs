@@ -228,7 +228,7 @@ public class EffectManager : MonoBehaviour
     }
     private int GetMinPosY(int x)
     {
-        for (int i = 0; i < GribManager.manager.mapSizeX; i++)
+        for (int i = 0; i < GribManager.manager.mapSizeY; i++)
         {
             if (GribManager.manager.Cells[x + i * 8].isActiveAndEnabled)
             {
@@ -240,7 +240,7 @@ public class EffectManager : MonoBehaviour
     private int GetMaxPosY(int x)
     {
         int maxCount = 0;
-        for (int i = 0; i < GribManager.manager.mapSizeX; i++)
+        for (int i = 0; i < GribManager.manager.mapSizeY; i++)
         {
             if (GribManager.manager.Cells[x + i * 8].isActiveAndEnabled && i > maxCount)
             {

@@ -32,6 +32,7 @@ public class Home : MonoBehaviour {
 
     Sprite sprite;
     void Start(){
+        ShowFullScreen();
         SetAudioButton();
         VGLib.vgLib.HideBanner();
         MusicController.Music.BG_menu();
