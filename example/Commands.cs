@@ -102,17 +102,15 @@ namespace Example
 
         static object Convert(string text, Type type)
         {
-            float[] numbers = type == typeof(string) ? null : text.Split(',').Select(n => float.Parse(n, CultureInfo.InvariantCulture)).ToArray();
-            if (type == typeof(Jewel))
-                return GribManager.manager.Jewels[(int)numbers[0], (int)numbers[1]];
-            if (type == typeof(Vector3) || type == typeof(Vector2))
-            {
-                var v = new Vector3(numbers[0], numbers[1], numbers.Length > 2 ? numbers[2] : 0);
-                return type == typeof(Vector3) ? (object)v : (Vector2)v;
-            }
             if (type.IsEnum)
                 return Enum.Parse(type, text, true);
-            return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+            if (type != typeof(Jewel) && type != typeof(Vector2) && type != typeof(Vector3))
+                return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+            float[] numbers = text.Split(',').Select(n => float.Parse(n, CultureInfo.InvariantCulture)).ToArray();
+            if (type == typeof(Jewel))
+                return GribManager.manager.Jewels[(int)numbers[0], (int)numbers[1]];
+            var v = new Vector3(numbers[0], numbers[1], numbers.Length > 2 ? numbers[2] : 0);
+            return type == typeof(Vector3) ? (object)v : (Vector2)v;
         }
 
         /// <summary>
@@ -173,11 +171,11 @@ namespace Example
             if (mesh != null && !string.IsNullOrEmpty(mesh.text))
                 parts.Add("\"" + mesh.text + "\"");
             if (image != null && image.sprite != null)
-                parts.Add("sprite " + image.sprite.name);
+                parts.Add("sprite " + Name(image.sprite));
             if (image != null && image.fillAmount < 1)
                 parts.Add("fill " + image.fillAmount.ToString("0.000"));
             if (renderer != null && renderer.sprite != null)
-                parts.Add("sprite " + renderer.sprite.name);
+                parts.Add("sprite " + Name(renderer.sprite));
             if (animator != null && animator.played.Count > 0)
                 parts.Add("animator " + animator.played.Last());
             if (animation != null && animation.played.Count > 0)
@@ -191,10 +189,15 @@ namespace Example
             return parts.Count == 0 ? "" : "  [" + string.Join(", ", parts) + "]";
         }
 
+        static string Name(Sprite sprite)
+        {
+            return string.IsNullOrEmpty(sprite.name) ? sprite.texture.width + "x" + sprite.texture.height : sprite.name;
+        }
+
         static void ShowBoard()
         {
             GribManager grib = GribManager.manager;
-            Console.WriteLine("  board, top row first (b bird, V virus, # no cell, . empty):");
+            Console.WriteLine("  board, top row first (b bird, * power, V virus, # no cell, . empty):");
             for (int y = grib.mapSizeY - 1; y >= 0; y--)
             {
                 var row = new StringBuilder("   ");
@@ -208,7 +211,7 @@ namespace Example
                     else if (jewel == GameController.action.Virus)
                         row.Append(" V ");
                     else
-                        row.Append(" " + jewel.JewelType + (jewel.birdType > 0 ? "b" : " "));
+                        row.Append(" " + jewel.JewelType + (jewel.birdType > 0 ? "b" : jewel.JewelPower != Valuables.JewelPower.NOMAL ? "*" : " "));
                 }
                 Console.WriteLine(row);
             }

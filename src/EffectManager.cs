@@ -314,10 +314,10 @@ public class EffectManager : MonoBehaviour
     /// </summary>
     public void EnergyUp()
     {
-        // One step is 1/54, so 54 energies fill the gauge. fillAmount is clamped to 1, which is
-        // why the exact check below can become true.
+        // One step is 1/54, so 54 energies fill the gauge. The 54 float steps add up to just
+        // under 1, so the gauge counts as full past 0.999.
         SuperBirdEnergy.fillAmount += 0.018518519f;
-        if (SuperBirdEnergy.fillAmount == 1)
+        if (SuperBirdEnergy.fillAmount > 0.999f)
         {
             superBirdEffect[0].SetActive(true);
             superBirdEffect[1].SetActive(false);

@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Starts a scene the way the example does, from an empty engine and fresh game statics.
+    /// Starts scenes the way the example does, from an empty engine and fresh game statics.
     /// </summary>
     static class Host
     {
@@ -29,9 +29,20 @@ namespace Tests
             Program.Start(scene);
         }
 
+        /// <summary>
+        /// Starts a scene and runs its first frame, so that its Start methods have run.
+        /// </summary>
+        public static void Open(int scene)
+        {
+            Start(scene);
+            Engine.Frame();
+        }
+
+        /// <summary>
+        /// Loads the level as a map button does and runs it until play begins.
+        /// </summary>
         public static void Play(int level)
         {
-            Start(0);
             PLayerInfo.MapPlayer.Level = level;
             Engine.Load(3);
             Engine.Run(10);
@@ -39,7 +50,17 @@ namespace Tests
 
         public static T Find<T>(int index = 0) where T : Component
         {
-            return Commands.Live().Select(t => t.GetComponent<T>()).Where(c => c != null).ElementAt(index);
+            return FindAll<T>().ElementAtOrDefault(index);
+        }
+
+        public static T[] FindAll<T>() where T : Component
+        {
+            return Commands.Live().Select(t => t.GetComponent<T>()).Where(c => c != null).ToArray();
+        }
+
+        public static bool Logged(string line)
+        {
+            return Engine.Log.Contains(line);
         }
     }
 }
