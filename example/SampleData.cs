@@ -62,7 +62,6 @@ namespace Example
                 video_reward = new Reward { coin = 20 },
                 rate_reward = new Reward { coin = 50, url = "market://details?id=com.example.rescuebirds" }
             };
-            pelneVia.SentEvents.Clear();
             Vungle.Watched = Vungle.AdLength = 30;
             Vungle.AdReady = true;
 

@@ -11,11 +11,9 @@ namespace PelneVia
 		// A slot per offered app, by its id: empty until its icon has loaded.
 		public static Sprite[] IconInstallAppList = new Sprite[0];
 		public static RewardInfo rewardInfo = new RewardInfo();
-		public static readonly List<string> SentEvents = new List<string>();
 
 		public static void SendEvent(string action, string category)
 		{
-			SentEvents.Add(category + ": " + action);
 			Debug.Log("Event " + category + ": " + action);
 		}
 

@@ -45,20 +45,10 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool mute;
-		public bool isPlaying;
 		public List<string> played = new List<string>();
 
-		public void Play()
-		{
-			isPlaying = true;
-			played.Add(clip == null ? "play" : clip.name);
-		}
-
-		public void Pause()
-		{
-			isPlaying = false;
-			played.Add("pause");
-		}
+		public void Play() { played.Add(clip == null ? "play" : clip.name); }
+		public void Pause() { played.Add("pause"); }
 
 		public void PlayOneShot(AudioClip oneShot) { played.Add(oneShot.name); }
 	}

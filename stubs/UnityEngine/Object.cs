@@ -39,8 +39,6 @@ namespace UnityEngine
 			return copy;
 		}
 
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-
 		// Clones the tree, then points every field that referred into the original tree at the
 		// clone; lists and arrays are copied with their elements re-pointed.
 		static GameObject Clone(GameObject original, Dictionary<object, object> map)
@@ -266,7 +264,7 @@ namespace UnityEngine
 			set { localPosition = parentField == null ? value : value - parentField.position; }
 		}
 
-		public Transform parent { get { return parentField; } set { SetParent(value); } }
+		public Transform parent { get { return parentField; } }
 		public Transform root { get { return parentField == null ? this : parentField.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
