@@ -142,7 +142,7 @@ namespace Tests
             Assert.Equal(new[] { "Anna", "Ben", "" }, board.listLeaderboard.Select(r => r.txtName.text ?? ""));
             board.PostScore(0);
             Assert.True(Host.Logged("score not available !!"));
-            Assert.False(InMemoryServer.Scores[1].Any(e => e.facebookId == FB.UserId));
+            Assert.DoesNotContain(InMemoryServer.Scores[1], e => e.facebookId == FB.UserId);
             board.PostScore(1200);
             Engine.Run(1);
             Assert.Equal(new[] { "Anna", "You", "Ben" }, board.listLeaderboard.Select(r => r.txtName.text));
