@@ -33,7 +33,7 @@ public class GribManager : MonoBehaviour
     {
         manager = this;
         PreBirdList = new List<Jewel>();
-        BirdList = new Jewel[64];
+        BirdList = new Jewel[72];
     }
 
     public void MapReader(int level)

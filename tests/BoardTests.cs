@@ -150,6 +150,19 @@ namespace Tests
         }
 
         [Fact]
+        public void RefillFillsEveryCellOfTheNineRowBoard()
+        {
+            Play(5);
+            Grib.Jewels[0, 8].JewelDestroy(10, false, false);
+            Grib.Jewels[6, 5].JewelDestroy(10, false, false);
+            Grib.DropAllJewel();
+            Grib.SpawnNewJewel();
+            Engine.Run(2);
+            Assert.All(Enumerable.Range(0, 63).Where(n => Grib.Cells[n % 7 + n / 7 * 8].isActiveAndEnabled), n => Assert.True(Live(n % 7, n / 7)));
+            Assert.Equal(new Vector3(0, 8 * 0.59f), Grib.Jewels[0, 8].transform.localPosition);
+        }
+
+        [Fact]
         public void BirdsClimbAndGoFreeAndTheVirusJumpsUntilItsLastLife()
         {
             Play(5);
@@ -182,6 +195,19 @@ namespace Tests
             }
             Assert.True(GameController.action.Virus == null);
             Assert.DoesNotContain(virus, Grib.Jewels.Cast<Jewel>());
+
+            // The birds climb to the ninth row, where a crash below frees them.
+            Jewel[] caged = birds.Where(b => b.birdType > 0).ToArray();
+            for (int step = 0; step < 8; step++)
+            {
+                Grib.BirdMove();
+                Engine.Run(1);
+            }
+            Assert.All(caged, b => Assert.Equal(b, Grib.BirdList[(int)(b.JewelPosition.x + 64)]));
+            foreach (Jewel b in caged)
+                Grib.BirdBonus((int)b.JewelPosition.x, 7, false);
+            Assert.All(caged, b => Assert.Equal(Valuables.BirdType.NULL, b.birdType));
+            Assert.Equal(1 + caged.Length, GameController.action.Target);
         }
 
         [Fact]
