@@ -356,7 +356,9 @@ namespace Example
 
             GPButtonController buttons = Node<GPButtonController>("GPButtonController", ui);
             buttons.PauseUI = Popup("PauseUI", ui);
-            buttons.GameOverUI = Popup("GameOverUI", ui);
+            // The scripts switch only the game-over popup, never its holder.
+            buttons.GameOverUI = Node("GameOverUI", ui);
+            Node<Animator>("Popup", buttons.GameOverUI.transform, false);
             buttons.WinTitle = Node("WinTitle", ui, false);
             buttons.WinUI = Node("WinUI", ui, false);
             Node("Title", buttons.WinUI.transform);

@@ -71,6 +71,9 @@ namespace Tests
             Engine.Run(0.5f);
             Assert.Equal(Valuables.GameState.LOSE, GameController.action.gameState);
             Assert.False(Host.Find<Ads>().invitepanel.activeSelf);
+            GameObject popup = GPButtonController.buttoncontroller.GameOverUI.transform.GetChild(0).gameObject;
+            Assert.True(popup.activeInHierarchy);
+            Assert.Equal("ShowPopup", popup.GetComponent<Animator>().played.Last());
             Assert.True(vgLib.BannerShown);
         }
 
