@@ -9,6 +9,8 @@ public class MusicController : MonoBehaviour
     void Awake()
     {
         Music = this;
+        // Every scene follows the player's choice: 0 on, 1 muted.
+        audiosource.mute = PlayerPrefs.GetInt("MUSIC", 0) == 1;
     }
 
     public void BG_menu()

@@ -14,6 +14,8 @@ public class SoundController : MonoBehaviour
     void Awake()
     {
         Sound = this;
+        // Every scene follows the player's choice: 0 on, 1 muted.
+        audiosource.mute = PlayerPrefs.GetInt("SOUND", 0) == 1;
     }
 
     public void SoundON()

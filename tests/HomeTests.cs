@@ -62,6 +62,10 @@ namespace Tests
             home.SoundClick();
             Assert.Equal("sound-on", home.AudioButton[0].sprite.name);
             Assert.False(SoundController.Sound.audiosource.mute);
+            // The play scene has its own players, which follow the stored choice.
+            Host.Play(1);
+            Assert.False(SoundController.Sound.audiosource.mute);
+            Assert.True(MusicController.Music.audiosource.mute);
         }
 
         [Fact]
