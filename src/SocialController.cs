@@ -32,6 +32,7 @@ public class SocialController
 
 		if(FB.IsLoggedIn)
 		{
+			SA_Singleton<SPFacebook>.instance.OnPostingCompleteAction -= OnFBPostComplete;
 			SA_Singleton<SPFacebook>.instance.OnPostingCompleteAction += OnFBPostComplete;
 			// The configured pictures are ';'-separated, and one is picked at random. Range
 			// excludes its max, so "a;b;c" yields index 0, 1 or 2.
@@ -42,7 +43,7 @@ public class SocialController
 		}
 		else
 		{
-			// OnAuthThenPost calls PostFB again once the login succeeds.
+			// OnAuthThenPost takes itself off and calls PostFB again once the login succeeds.
 			SA_Singleton<SPFacebook>.instance.OnAuthCompleteAction += this.OnAuthThenPost;
 			SA_Singleton<SPFacebook>.instance.Login ();
 		}
@@ -91,6 +92,7 @@ public class SocialController
 	}
 
 	void OnAuthThenPost(FBResult result) {
+		SA_Singleton<SPFacebook>.instance.OnAuthCompleteAction -= this.OnAuthThenPost;
 
 		if(SA_Singleton<SPFacebook>.instance.IsLoggedIn) {
 			IsAuntificated = true;

@@ -126,10 +126,16 @@ namespace Tests
         {
             Play(false);
             Ads ads = Host.Find<Ads>();
-            ads.ShareFacebook();
-            string post = Engine.Log.Single(l => l.StartsWith("Facebook post"));
-            Assert.StartsWith("Facebook post by 1000: Rescue Birds https://example.com/rescue-birds picture https://example.com/share", post);
-            Assert.Contains("Social: facebook-share-successfull", vgLib.SentEvents);
+            // The first share logs in, then posts; each share posts and is counted once.
+            for (int i = 0; i < 3; i++)
+                ads.ShareFacebook();
+            string[] posts = Engine.Log.Where(l => l.StartsWith("Facebook post")).ToArray();
+            Assert.Equal(3, posts.Length);
+            Assert.All(posts, post => Assert.StartsWith("Facebook post by 1000: Rescue Birds https://example.com/rescue-birds picture https://example.com/share", post));
+            Assert.Equal(3, vgLib.SentEvents.Count(e => e == "Social: facebook-share-successfull"));
+            FB.Logout();
+            SA_Singleton<SPFacebook>.instance.Login();
+            Assert.Equal(3, Engine.Log.Count(l => l.StartsWith("Facebook post")));
             ads.ShareTwitter();
             Assert.True(Host.Logged("Twitter share: " + vgLib.dataInfo.twiter_share.message));
             vgLib.dataInfo.twiter_share = null;
