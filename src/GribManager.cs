@@ -242,9 +242,6 @@ public class GribManager : MonoBehaviour
                 for (int y = 0; y < mapSizeY; y++)
                     if (Jewels[x, y] != null && !Jewels[x, y].isDestroy)
                     {
-                        // Live jewels are added back to JewelsBox while still staying in Jewels,
-                        // so a later JewelsIns can pull them from the pool.
-                        JewelsBox.Add(Jewels[x, y]);
                         Jewels[x, y].gameObject.transform.localPosition += new Vector3(0f, 0f, -0.5f);
                         Common.common.moveTolocal(Jewels[x, y].gameObject, zeroPos, 0.5f, HideJewel(
                             Jewels[x, y].gameObject));

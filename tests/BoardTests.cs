@@ -126,6 +126,16 @@ namespace Tests
             Assert.NotEqual(StaticMap.mStatic[0], jewels.Select(j => j.JewelType));
             Assert.Equal(new Vector3(3 * 0.59f, 2 * 0.59f), Grib.Jewels[3, 2].transform.localPosition);
             Assert.True(Supporter.sp.ismoremove);
+
+            // Refilling five crashed rows takes more jewels than the pool had free.
+            for (int y = 3; y < 8; y++, Engine.Run(1))
+                for (int x = 0; x < 8; x++)
+                    Grib.Jewels[x, y].JewelDestroy(10, false, false);
+            Grib.DropAllJewel();
+            Grib.SpawnNewJewel();
+            Engine.Run(2);
+            Assert.All(SnakeOrder(8, 8), p => Assert.Equal(p, Grib.Jewels[(int)p.x, (int)p.y].JewelPosition));
+            Assert.Equal(64, Grib.Jewels.Cast<Jewel>().Distinct().Count(j => j.gameObject.activeSelf));
         }
 
         [Fact]
