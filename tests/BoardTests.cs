@@ -128,9 +128,12 @@ namespace Tests
             Assert.True(Supporter.sp.ismoremove);
 
             // Refilling five crashed rows takes more jewels than the pool had free.
-            for (int y = 3; y < 8; y++, Engine.Run(1))
+            for (int y = 3; y < 8; y++)
+            {
                 for (int x = 0; x < 8; x++)
                     Grib.Jewels[x, y].JewelDestroy(10, false, false);
+                Engine.Run(1);
+            }
             Grib.DropAllJewel();
             Grib.SpawnNewJewel();
             Engine.Run(2);
