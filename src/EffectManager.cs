@@ -163,6 +163,7 @@ public class EffectManager : MonoBehaviour
         {
             tmp = (GameObject)Instantiate(Res.res.EffectPrefabs[16]);
         }
+        tmp.transform.SetParent(EffectParent);
         tmp.transform.localPosition = new Vector3(jewelPosition.x * 0.59f, jewelPosition.y * 0.59f, -0.3f);
         tmp.transform.localPosition += Valuables.JewelCrashPos;
         tmp.gameObject.SetActive(true);

@@ -152,7 +152,7 @@ public class GribManager : MonoBehaviour
     public void JewelGribCreate()
     {
         StopCoroutine("JewelsCreate");
-        StartCoroutine(JewelsCreate());
+        StartCoroutine("JewelsCreate");
     }
     public void ReLoad()
     {
@@ -277,11 +277,13 @@ public class GribManager : MonoBehaviour
 
         Supporter.sp.GetSupport(false);
 
-        // If the reshuffled board still has no move, the whole shuffle runs again. Only when a
-        // move exists does play resume and input get re-enabled.
+        // If the reshuffled board still has no move, the whole shuffle runs again; a second call
+        // leaves that to the shuffle still running. Only when a move exists does play resume and
+        // input get re-enabled.
         if (!Supporter.sp.ismoremove)
         {
-            StartCoroutine(ReCreate());
+            if (!recreateting)
+                StartCoroutine(ReCreate());
             yield break;
         }
 

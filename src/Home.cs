@@ -195,6 +195,7 @@ public class Home : MonoBehaviour {
 
     public void SettingClick() {
         State = HomeState.SETTING;
+        StopCoroutine("DisableSetting");
         Setting.SetActive(true);
 
         Setting.transform.GetChild(0).animation.Play("settingOn");
@@ -206,7 +207,7 @@ public class Home : MonoBehaviour {
         State = HomeState.NOTHING;
         Setting.transform.GetChild(0).animation.Play("settingOff");
         StopCoroutine("DisableSetting");
-        StartCoroutine(DisableSetting());
+        StartCoroutine("DisableSetting");
     }
 
     IEnumerator DisableSetting() {
@@ -347,12 +348,14 @@ public class Home : MonoBehaviour {
         yield break;
     }
 
+    Coroutine waiting;
     /// <summary>
-    /// The next step runs as its own coroutine once the delay has passed.
+    /// The next step runs as its own coroutine once the delay has passed; a new wait replaces one
+    /// still pending.
     /// </summary>
     void WaitToDO(float delaytime, IEnumerator nextstep) {
-        StopCoroutine("waitToDo");
-        StartCoroutine(waitToDo(delaytime,nextstep));
+        if (waiting != null) StopCoroutine(waiting);
+        waiting = StartCoroutine(waitToDo(delaytime,nextstep));
     }
 
     IEnumerator waitToDo(float delaytime, IEnumerator nextstep)

@@ -76,9 +76,8 @@ public class InstallAppItem : MonoBehaviour
 			icon.sprite = Sprite.Create(text2d , new Rect(0 , 0 , text2d.width , text2d.height),new Vector2(.5f , .5f));
 			pelneVia.IconInstallAppList[iteminfo.id]=icon.sprite;
 			Destroy(Loading);
-			
-			www.Dispose();
 		}
+		www.Dispose();
 	}
 
 	/// <summary>

@@ -103,8 +103,8 @@ public class Item : MonoBehaviour
             image.sprite = sprite;
             // The prefab's child order must keep this object at index 1.
             Destroy(transform.GetChild(1).gameObject);
-            www.Dispose();
         }
+        www.Dispose();
 
     }
 

@@ -20,6 +20,7 @@ public class SocialController
 	}
 	
 	public void LoginFB() {
+		SA_Singleton<SPFacebook>.instance.OnAuthCompleteAction -= this.OnAuth;
 		SA_Singleton<SPFacebook>.instance.OnAuthCompleteAction += this.OnAuth;
 		SA_Singleton<SPFacebook>.instance.Login ();
 	}

@@ -113,8 +113,13 @@ namespace Tests
         public void ReloadGathersTheJewelsAndRetypesThemUntilAMoveExists()
         {
             Play(1);
+            for (int x = 0; x < 8; x++)
+                for (int y = 0; y < 8; y++)
+                    Grib.Jewels[x, y].SetSprite((x + y) % 6);
             Jewel[] jewels = SnakeOrder(8, 8).Select(p => Grib.Jewels[(int)p.x, (int)p.y]).ToArray();
             Grib.ReLoad();
+            // A second call on the board with no move leaves it to the shuffle that is running.
+            Grib.TestNomoremove();
             Assert.Equal(Valuables.GameState.PREPARE, GameController.action.gameState);
             Engine.Run(9);
             Assert.True(Grib.boxSpriteRenderer.gameObject.activeSelf);

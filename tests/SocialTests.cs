@@ -111,6 +111,18 @@ namespace Tests
         }
 
         [Fact]
+        public void AFailedFriendsRequestClosesTheLoadingPanelAndTheNextOpeningAsksAgain()
+        {
+            Play(false);
+            // Logged out, the friends request fails.
+            invite.LoadInvitableFriends();
+            Assert.False(invite.loadingPanel.activeSelf);
+            Assert.False(InviteHandler.inviteLoaded);
+            OpenInvite(false);
+            Assert.Equal(FB.Friends.Count, Host.FindAll<ListItemInvite>().Length);
+        }
+
+        [Fact]
         public void ACancelledLastDialogUnlocksNothing()
         {
             OpenInvite();

@@ -88,8 +88,8 @@ namespace ObraNor
 		private void StartInvite()
 		{
 			Ads.ads.OpenInvite();
-			// The select-all icon shows unchecked every time the panel opens.
-			btnSlctAll.GetComponent<Image>().sprite = stateSprites[0];
+			// The select-all state and icon show unchecked every time the panel opens.
+			ChangeToggleState(ToggleState.Unchecked);
 			btnInvite.SetActive(false);
 			// Built UI is reused; a cached list with no built UI is rebuilt by LoadData; otherwise
 			// friends are fetched.
@@ -216,9 +216,14 @@ namespace ObraNor
 		{
 			Debug.Log(result.Text);
 			Dictionary<string,object> dict = (Dictionary<string,object>) Json.Deserialize(result.Text);
+			// A failed request lists nothing: the loading panel closes and the next opening asks again.
+			if(dict == null || !dict.ContainsKey("data"))
+			{
+				loadingPanel.SetActive(false);
+				return;
+			}
 			List<object> lst = (List<object>) dict ["data"];
-			// The index i passed to the picture loader is the item's position only while
-			// listInvites grows in step with this loop.
+			// Each picture goes to the item just added, the last of listInvites.
 			for(int i=0;i<lst.Count;i++)
 			{
 				string id = Convert.ToString(((Dictionary<string,object>)lst[i])["id"]);
@@ -226,7 +231,7 @@ namespace ObraNor
 				Dictionary<string,object> pictureDictionary = (Dictionary<string,object>)((Dictionary<string,object>) lst[i])["picture"];
 				string url = Util.DeserializePictureURLObject(pictureDictionary);
 				CreateListItemInvite(id,name,url);
-				StartCoroutine(LoadFPicRoutine(url,new LoadPictureCallback(PicCallBackInvitable),i));
+				StartCoroutine(LoadFPicRoutine(url,new LoadPictureCallback(PicCallBackInvitable),listInvites.Count - 1));
 			}
 			btnInvite.SetActive(true);
 			inviteLoaded = true;
@@ -284,6 +289,7 @@ namespace ObraNor
 			// For example 120 selected ids give ceil(2.4) = 3 dialogs of 50, 50 and 20. None
 			// selected gives 0, and no dialog opens.
 			int dialogCount = Mathf.CeilToInt((float)lstIds.Count / 50);
+			SA_Singleton<SPFacebook>.instance.OnAppRequestCompleteAction -= AppRequestConpleteCallback;
 			SA_Singleton<SPFacebook>.instance.OnAppRequestCompleteAction += AppRequestConpleteCallback;
 			CallInvites(lstIds,dialogCount);
 
@@ -367,9 +373,9 @@ namespace ObraNor
 						bool cancelled = false; 
 						Dictionary<string,object> dict = (Dictionary<string,object>) Json.Deserialize(FBResult.Text);
 						try{
-							// A missing "cancelled" key or an unparsable response throws inside
-							// the try, leaving cancelled false.
-							if(dict["cancelled"] != null && Convert.ToString(dict["cancelled"]).Equals("True"))
+							// An error or unparsable response counts as cancelled. A missing
+							// "cancelled" key throws inside the try, leaving cancelled false.
+							if(FBResult.Error != null || dict == null || (dict["cancelled"] != null && Convert.ToString(dict["cancelled"]).Equals("True")))
 							{
 								cancelled = true;
 							}

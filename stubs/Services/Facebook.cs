@@ -16,9 +16,14 @@ namespace Facebook.MiniJSON
 {
 	public static class Json
 	{
+		// Text that is not JSON, such as the empty text of a failed request, gives null.
 		public static object Deserialize(string json)
 		{
-			using (JsonDocument doc = JsonDocument.Parse(json)) return Convert(doc.RootElement);
+			try
+			{
+				using (JsonDocument doc = JsonDocument.Parse(json)) return Convert(doc.RootElement);
+			}
+			catch (JsonException) { return null; }
 		}
 
 		static object Convert(JsonElement e)

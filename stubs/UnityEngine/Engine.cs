@@ -204,9 +204,9 @@ namespace UnityEngine
 			return co;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner)
+		internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which = null)
 		{
-			foreach (Coroutine co in coroutines.Where(c => c.owner == (object)owner).ToList())
+			foreach (Coroutine co in coroutines.Where(c => c.owner == (object)owner && (which == null || which(c))).ToList())
 			{
 				co.done = true;
 				coroutines.Remove(co);

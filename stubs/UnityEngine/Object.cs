@@ -244,8 +244,18 @@ namespace UnityEngine
 			return Engine.StartCoroutine(this, routine);
 		}
 
-		// Only coroutines started by name can be stopped by name; none are, so none stop here.
-		public void StopCoroutine(string methodName) { }
+		public Coroutine StartCoroutine(string methodName)
+		{
+			MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			Coroutine co = StartCoroutine((IEnumerator)method.Invoke(this, null));
+			if (co != null) co.name = methodName;
+			return co;
+		}
+
+		// Only coroutines started by name can be stopped by name.
+		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.name == methodName); }
+
+		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
 
 		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 	}
@@ -338,5 +348,6 @@ namespace UnityEngine
 		internal int frame;
 		internal double resumeAt;
 		internal bool done;
+		internal string name;
 	}
 }
