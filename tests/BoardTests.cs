@@ -29,6 +29,14 @@ namespace Tests
             return Grib.Jewels[x, y] != null && !Grib.Jewels[x, y].isDestroy;
         }
 
+        // Diagonal stripes of the six colours: no swap lines up three.
+        static void NoMoveBoard()
+        {
+            for (int x = 0; x < 8; x++)
+                for (int y = 0; y < 8; y++)
+                    Grib.Jewels[x, y].SetSprite((x + y) % 6);
+        }
+
         static bool ThreeInALine()
         {
             for (int x = 0; x < Grib.mapSizeX; x++)
@@ -94,9 +102,7 @@ namespace Tests
         public void SupporterFindsAMoveOnlyWhereASwapLinesUpThree()
         {
             Play(1);
-            for (int x = 0; x < 8; x++)
-                for (int y = 0; y < 8; y++)
-                    Grib.Jewels[x, y].SetSprite((x + y) % 6);
+            NoMoveBoard();
             Supporter.sp.GetSupport(true);
             Assert.False(Supporter.sp.ismoremove);
             Assert.False(Supporter.sp.Hint.activeSelf);
@@ -113,9 +119,7 @@ namespace Tests
         public void ReloadGathersTheJewelsAndRetypesThemUntilAMoveExists()
         {
             Play(1);
-            for (int x = 0; x < 8; x++)
-                for (int y = 0; y < 8; y++)
-                    Grib.Jewels[x, y].SetSprite((x + y) % 6);
+            NoMoveBoard();
             Jewel[] jewels = SnakeOrder(8, 8).Select(p => Grib.Jewels[(int)p.x, (int)p.y]).ToArray();
             Grib.ReLoad();
             // A second call on the board with no move leaves it to the shuffle that is running.

@@ -216,7 +216,8 @@ namespace ObraNor
 		{
 			Debug.Log(result.Text);
 			Dictionary<string,object> dict = (Dictionary<string,object>) Json.Deserialize(result.Text);
-			// A failed request lists nothing: the loading panel closes and the next opening asks again.
+			// A failed request lists nothing: the loading panel closes and the next opening asks
+			// again.
 			if(dict == null || !dict.ContainsKey("data"))
 			{
 				loadingPanel.SetActive(false);
