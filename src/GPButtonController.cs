@@ -130,7 +130,7 @@ public class GPButtonController : MonoBehaviour {
     }
 
     public void WriteMaptoFile() {
-        StreamWriter sw = File.CreateText("C:\\Users\\Admin\\Desktop\\staticmap.txt");
+        StreamWriter sw = File.CreateText(Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory), "staticmap.txt"));
         string s = string.Empty;
 
         int i = 0;

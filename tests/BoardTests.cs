@@ -237,7 +237,7 @@ namespace Tests
         {
             Play(1);
             Grib.Jewels[5, 3] = null;
-            string file = "C:\\Users\\Admin\\Desktop\\staticmap.txt";
+            string file = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory), "staticmap.txt");
             Host.Find<GPButtonController>().WriteMaptoFile();
             string written = File.ReadAllText(file);
             File.Delete(file);
