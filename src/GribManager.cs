@@ -25,9 +25,9 @@ public class GribManager : MonoBehaviour
 
     public SpriteRenderer boxSpriteRenderer;
 
-    private bool recreateting = false;
+    private bool recreating = false;
     private bool firstCreate = false;
-    private int d = 0;
+    private int staticMapIndex = 0;
 
     void Awake()
     {
@@ -208,11 +208,11 @@ public class GribManager : MonoBehaviour
     }
     IEnumerator ReCreate()
     {
-        // The recreateting flag keeps overlapping shuffles from running at the same time. A second
+        // The recreating flag keeps overlapping shuffles from running at the same time. A second
         // call skips the animation and goes straight to the move check below.
-        if (!recreateting)
+        if (!recreating)
         {
-            recreateting = true;
+            recreating = true;
 
             GameController.action.gameState = Valuables.GameState.PREPARE;
             EffectManager.manager.Nomoremove();
@@ -231,8 +231,7 @@ public class GribManager : MonoBehaviour
             // before the jewels are gathered into the box.
             Common.common.StopAllCoroutines();
 
-            // This local d hides the field d, so the scripted-layout index is untouched.
-            int d = 0;
+            int gathered = 0;
             int sp = 0;
             boxSpriteRenderer.transform.GetChild(0).animation.Play("box2");
 
@@ -245,12 +244,12 @@ public class GribManager : MonoBehaviour
                         Jewels[x, y].gameObject.transform.localPosition += new Vector3(0f, 0f, -0.5f);
                         Common.common.moveTolocal(Jewels[x, y].gameObject, zeroPos, 0.5f, HideJewel(
                             Jewels[x, y].gameObject));
-                        d++;
+                        gathered++;
                         yield return new WaitForSeconds(0.05f);
                         // The box sprite advances each time the gathered count passes a growing
                         // fraction of the board. For a 64-cell board the thresholds are 16, 21 and
                         // 32.
-                        if (d > mapSizeX * mapSizeY / (4 - sp))
+                        if (gathered > mapSizeX * mapSizeY / (4 - sp))
                         {
                             sp++;
                             boxSpriteRenderer.sprite = Res.res.BoxSprites[sp];
@@ -272,7 +271,7 @@ public class GribManager : MonoBehaviour
             boxSpriteRenderer.gameObject.SetActive(false);
             boxSpriteRenderer.transform.localPosition = new Vector3(boxSpriteRenderer.transform.localPosition.x, boxSpriteRenderer.transform.localPosition.y, -0.15f);
             yield return new WaitForSeconds(0.5f);
-            recreateting = false;
+            recreating = false;
         }
 
         Supporter.sp.GetSupport(false);
@@ -282,7 +281,7 @@ public class GribManager : MonoBehaviour
         // input get re-enabled.
         if (!Supporter.sp.ismoremove)
         {
-            if (!recreateting)
+            if (!recreating)
                 StartCoroutine(ReCreate());
             yield break;
         }
@@ -301,9 +300,7 @@ public class GribManager : MonoBehaviour
                     Common.common.moveTolocal(Jewels[x, y].gameObject, Jewels[x, y].JewelPosition * 0.59f, 0.5f, null);
                     if (Jewels[x, y].JewelType != 9)
                     {
-                        int ttt;
-                        ttt = randomjewel(x, y, 1);
-                        Jewels[x, y].SetSprite(ttt);
+                        Jewels[x, y].SetSprite(randomjewel(x, y, 1));
                     }
                 }
 
@@ -328,12 +325,12 @@ public class GribManager : MonoBehaviour
             int nTemp;
 
 
-            // Levels below 5 take their first board from StaticMap in creation order. The field d
-            // is the running index into that list, and it is never reset here.
+            // Levels below 5 take their first board from StaticMap in creation order.
+            // staticMapIndex is the running index into that list, and it is never reset here.
             if (PLayerInfo.MapPlayer.Level < 5 && !firstCreate)
             {
-                nTemp = StaticMap.mStatic[PLayerInfo.MapPlayer.Level - 1][d];
-                d++;
+                nTemp = StaticMap.mStatic[PLayerInfo.MapPlayer.Level - 1][staticMapIndex];
+                staticMapIndex++;
             }
             else
             {
@@ -657,7 +654,7 @@ public class GribManager : MonoBehaviour
 
                 else
                 {
-                    boderInChecker(Parent[0], x, y);
+                    borderInChecker(Parent[0], x, y);
                 }
             }
         }
@@ -700,7 +697,7 @@ public class GribManager : MonoBehaviour
         }
     }
 
-    void boderInChecker(Transform parent, int x, int y)
+    void borderInChecker(Transform parent, int x, int y)
     {
         GameObject instObj;
         float a = 0.2419f;
