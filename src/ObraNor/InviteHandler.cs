@@ -158,33 +158,33 @@ namespace ObraNor
 					break;
 				}
 				// Partial recomputes from the items: mixed gives Partial, all on gives Checked,
-				// all off gives Unchecked. unChecked is set by an item that is on, chk by one that
-				// is off. An empty list sets neither flag and leaves the state unchanged.
+				// all off gives Unchecked. An empty list sets neither flag and leaves the state
+				// unchanged.
 				case ToggleState.Partial:
 				{
-					bool unChecked = false;
-					bool chk = false;
+					bool anyChecked = false;
+					bool anyUnchecked = false;
 					foreach(ListItemInvite item in listInvites)
 					{
 						if(item.tglBtn.isOn)
 						{
-							unChecked = true;
+							anyChecked = true;
 						}
 						else
 						{
-							chk = true;
+							anyUnchecked = true;
 						}
 					}
-					if(unChecked && chk)
+					if(anyChecked && anyUnchecked)
 					{
 						tglStateSlctAll = state;
 						btnSlctAll.GetComponent<Image>().sprite = stateSprites[1];
 					}
-					else if(unChecked && !chk)
+					else if(anyChecked && !anyUnchecked)
 					{
 						ChangeToggleState(ToggleState.Checked);
 					}
-					else if(!unChecked && chk)
+					else if(!anyChecked && anyUnchecked)
 					{
 						ChangeToggleState(ToggleState.Unchecked);
 					}
@@ -290,14 +290,14 @@ namespace ObraNor
 			// For example 120 selected ids give ceil(2.4) = 3 dialogs of 50, 50 and 20. None
 			// selected gives 0, and no dialog opens.
 			int dialogCount = Mathf.CeilToInt((float)lstIds.Count / 50);
-			SA_Singleton<SPFacebook>.instance.OnAppRequestCompleteAction -= AppRequestConpleteCallback;
-			SA_Singleton<SPFacebook>.instance.OnAppRequestCompleteAction += AppRequestConpleteCallback;
+			SA_Singleton<SPFacebook>.instance.OnAppRequestCompleteAction -= AppRequestCompleteCallback;
+			SA_Singleton<SPFacebook>.instance.OnAppRequestCompleteAction += AppRequestCompleteCallback;
 			CallInvites(lstIds,dialogCount);
 
 			Ads.ads.CloseInvite();
 		}
 
-		void AppRequestConpleteCallback(FBAppRequestResult result) {
+		void AppRequestCompleteCallback(FBAppRequestResult result) {
 			
 			if( result.IsSucceeded ) {
 				
