@@ -171,8 +171,7 @@ public class LeaderBoardManager : MonoBehaviour
 	/// </summary>
 	void UpdateListItemLeaderboard(ListItemLeaderboard item,string id, string fName,string fScore = "")
 	{
-		ListItemLeaderboard tempItem = item;
-		tempItem.fId = id;
+		item.fId = id;
 
 		FB.API(Util.GetPictureURL(id), Facebook.HttpMethod.GET, (FBResult result) =>
 		{
@@ -180,14 +179,14 @@ public class LeaderBoardManager : MonoBehaviour
 			{
 				return;
 			}
-			tempItem.picUrl = Util.DeserializePictureURLString(result.Text);
-			StartCoroutine(LoadFPicRoutineLoaderboard(tempItem.picUrl,new loadPictureLeaderBoard(PicCallBackLeaderBoard),tempItem.imgPic));
+			item.picUrl = Util.DeserializePictureURLString(result.Text);
+			StartCoroutine(LoadFPicRoutineLeaderboard(item.picUrl,new loadPictureLeaderBoard(PicCallBackLeaderBoard),item.imgPic));
 		});
 
-		tempItem.txtName.text = fName;
-		tempItem.txtScore.text = fScore;
+		item.txtName.text = fName;
+		item.txtScore.text = fScore;
 
-		tempItem.gameObject.SetActive(true);
+		item.gameObject.SetActive(true);
 	}
 
 	void CreateListItemLeaderboard(string id, string fName,string fScore = "")
@@ -203,7 +202,7 @@ public class LeaderBoardManager : MonoBehaviour
 				return;
 			}
 			tempItem.picUrl = Util.DeserializePictureURLString(result.Text);
-			StartCoroutine(LoadFPicRoutineLoaderboard(tempItem.picUrl,new loadPictureLeaderBoard(PicCallBackLeaderBoard),tempItem.imgPic));
+			StartCoroutine(LoadFPicRoutineLeaderboard(tempItem.picUrl,new loadPictureLeaderBoard(PicCallBackLeaderBoard),tempItem.imgPic));
 		});
 
 		tempItem.txtName.text = fName;
@@ -214,7 +213,7 @@ public class LeaderBoardManager : MonoBehaviour
 
 	private delegate void loadPictureLeaderBoard(string url,Texture2D texture,Image image);
 
-	private IEnumerator LoadFPicRoutineLoaderboard(string url,loadPictureLeaderBoard Callback,Image image)
+	private IEnumerator LoadFPicRoutineLeaderboard(string url,loadPictureLeaderBoard Callback,Image image)
 	{
 		WWW www = new WWW(url);
 		yield return www;
@@ -228,7 +227,7 @@ public class LeaderBoardManager : MonoBehaviour
 	{
 		if(texture == null)
 		{
-			StartCoroutine(LoadFPicRoutineLoaderboard(url,new loadPictureLeaderBoard(PicCallBackLeaderBoard),image));
+			StartCoroutine(LoadFPicRoutineLeaderboard(url,new loadPictureLeaderBoard(PicCallBackLeaderBoard),image));
 		}
 		else
 		{
