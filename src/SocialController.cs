@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class SocialController 
 {
-	public static bool IsAuntificated = false;
+	public static bool IsAuthenticated = false;
 	public static bool IsInitialized = false;
 	public static SocialController instance = null;
 
@@ -74,9 +74,9 @@ public class SocialController
 	void OnAuth(FBResult result)  {
 
 		if(SA_Singleton<SPFacebook>.instance.IsLoggedIn) {
-			IsAuntificated = true;
+			IsAuthenticated = true;
 		} else {
-			IsAuntificated = false;
+			IsAuthenticated = false;
 		}
 	}
 	
@@ -85,9 +85,9 @@ public class SocialController
 	/// </summary>
 	void OnAuth() {
 		if(SA_Singleton<SPFacebook>.instance.IsLoggedIn) {
-			IsAuntificated = true;
+			IsAuthenticated = true;
 		} else {
-			IsAuntificated = false;
+			IsAuthenticated = false;
 		}
 
 	}
@@ -96,7 +96,7 @@ public class SocialController
 		SA_Singleton<SPFacebook>.instance.OnAuthCompleteAction -= this.OnAuthThenPost;
 
 		if(SA_Singleton<SPFacebook>.instance.IsLoggedIn) {
-			IsAuntificated = true;
+			IsAuthenticated = true;
 			PostFB();
 		}
 	}
