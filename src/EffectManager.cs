@@ -721,10 +721,10 @@ public class EffectManager : MonoBehaviour
         obj.transform.localPosition = new Vector3(jewel.JewelPosition.x * 0.59f, jewel.JewelPosition.y * 0.59f, -1.9f);
         obj.particleSystem.renderer.material = Res.res.featherMaterial[jewel.JewelType];
         obj.SetActive(true);
-        StartCoroutine(disablePatical(obj));
+        StartCoroutine(disableParticle(obj));
 
     }
-    private IEnumerator disablePatical(GameObject obj)
+    private IEnumerator disableParticle(GameObject obj)
     {
         yield return new WaitForSeconds(2f);
         obj.SetActive(false);

@@ -120,10 +120,7 @@ public class Item : MonoBehaviour
         // characters plus "...", 63 in all.
         if (input.Length >= limit)
         {
-            int cutoff = limit;
-
-
-            return input.Substring(0, cutoff) + "...";
+            return input.Substring(0, limit) + "...";
         }
         return input;
     }

@@ -75,11 +75,11 @@ public class MoreApp : MonoBehaviour
             {
                 if (i % 2 == 0)
                 {
-                    InsItemVerticle(i, d, ItemPrefab[0], true, 1);
+                    InsItemVertical(i, d, ItemPrefab[0], true, 1);
                 }
                 else
                 {
-                    InsItemVerticle(i, d, ItemPrefab[1], true, -1);
+                    InsItemVertical(i, d, ItemPrefab[1], true, -1);
                     d++;
                 }
                 yield return new WaitForEndOfFrame();
@@ -118,14 +118,14 @@ public class MoreApp : MonoBehaviour
     }
 
     /// <summary>
-    /// Spawn Item Verticle
+    /// Spawn Item Vertical
     /// </summary>
     /// <param name="index"></param>
     /// <param name="d"></param>
     /// <param name="prefab"></param>
     /// <param name="b"></param>
     /// <param name="hs"></param>
-    void InsItemVerticle(int index, int d, GameObject prefab, bool b, int hs)
+    void InsItemVertical(int index, int d, GameObject prefab, bool b, int hs)
     {
         tmp = (GameObject)Instantiate(prefab);
         mrect = tmp.GetComponent<RectTransform>();
