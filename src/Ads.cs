@@ -51,7 +51,7 @@ public class Ads : MonoBehaviour {
     /// </summary>
     public void NotNow() {
         MusicController.Music.audiosource.Play();
-        GPButtonController.buttoncontroller.WaitToChangeScene(null, GPButtonController.buttoncontroller.RateUI.transform.GetChild(0).gameObject, "HidePopup", .5f, IENotNow());
+        GPButtonController.buttoncontroller.WaitToChangeScene(null, GPButtonController.buttoncontroller.RateUI.transform.GetChild(0).gameObject, Valuables.POPUP_HIDE_ANIMATION, Valuables.POPUP_DELAY_TIME, IENotNow());
 
     }
     IEnumerator IENotNow()
@@ -110,7 +110,7 @@ public class Ads : MonoBehaviour {
         GPButtonController.buttoncontroller.RateUI.SetActive(true);
         GPButtonController.buttoncontroller.WinUI.SetActive(false);
         GameController.action.gameState = Valuables.GameState.DELAY;
-        yield return new WaitForSeconds(.5f);
+        yield return new WaitForSeconds(Valuables.POPUP_DELAY_TIME);
         GameController.action.gameState = Valuables.GameState.RATE;
 
         yield break;
@@ -121,11 +121,11 @@ public class Ads : MonoBehaviour {
     /// </summary>
     IEnumerator WaitToInvite()
     {
-        GPButtonController.buttoncontroller.WaitToChangeScene(null, GPButtonController.buttoncontroller.GameOverUI.transform.GetChild(0).gameObject, "HidePopup", .5f,null);
-        yield return new WaitForSeconds(.5f);
+        GPButtonController.buttoncontroller.WaitToChangeScene(null, GPButtonController.buttoncontroller.GameOverUI.transform.GetChild(0).gameObject, Valuables.POPUP_HIDE_ANIMATION, Valuables.POPUP_DELAY_TIME,null);
+        yield return new WaitForSeconds(Valuables.POPUP_DELAY_TIME);
 
-        GPButtonController.buttoncontroller.WaitToChangeScene(null, invitepanel, "inviteshow", .5f, null);
-        yield return new WaitForSeconds(.5f);
+        GPButtonController.buttoncontroller.WaitToChangeScene(null, invitepanel, "inviteshow", Valuables.POPUP_DELAY_TIME, null);
+        yield return new WaitForSeconds(Valuables.POPUP_DELAY_TIME);
 
         GameController.action.gameState = Valuables.GameState.INVITE;
     }
@@ -139,11 +139,11 @@ public class Ads : MonoBehaviour {
     /// </summary>
     IEnumerator WaitToCloseInvite()
     {
-        GPButtonController.buttoncontroller.WaitToChangeScene(null, invitepanel, "invitehide", .5f, null);
-        yield return new WaitForSeconds(.5f);
+        GPButtonController.buttoncontroller.WaitToChangeScene(null, invitepanel, "invitehide", Valuables.POPUP_DELAY_TIME, null);
+        yield return new WaitForSeconds(Valuables.POPUP_DELAY_TIME);
 
         GPButtonController.buttoncontroller.GameOverUI.transform.GetChild(0).gameObject.SetActive(true);
-        GPButtonController.buttoncontroller.WaitToChangeScene(null, GPButtonController.buttoncontroller.GameOverUI.transform.GetChild(0).gameObject, "ShowPopup", .5f,null);
+        GPButtonController.buttoncontroller.WaitToChangeScene(null, GPButtonController.buttoncontroller.GameOverUI.transform.GetChild(0).gameObject, "ShowPopup", Valuables.POPUP_DELAY_TIME,null);
 
         GameController.action.gameState = Valuables.GameState.LOSE;
         invitepanel.SetActive(false);

@@ -38,7 +38,7 @@ public class CartController : MonoBehaviour
 
 	void Start()
 	{
-        int coins = PlayerPrefs.GetInt("gold");
+        int coins = PlayerPrefs.GetInt(Valuables.KEY_COIN);
         SetcoinNumber(coins);
 
 		SetTextItem();
@@ -144,7 +144,7 @@ public class CartController : MonoBehaviour
 	IEnumerator IEClosePopup()
 	{
 		ShopPanel.GetComponent<Animator>().Play(Valuables.POPUP_HIDE_ANIMATION);
-		yield return new WaitForSeconds(.5f);
+		yield return new WaitForSeconds(Valuables.POPUP_DELAY_TIME);
 		gameObject.SetActive(false);
 		GameController.action.gameState = Valuables.GameState.PLAYING;
 	}

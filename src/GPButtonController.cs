@@ -27,7 +27,7 @@ public class GPButtonController : MonoBehaviour {
             PauseUI.gameObject.SetActive(true);
             // PAUSE is only set after the show animation, so a second Pause press during the half
             // second finds DELAY and does nothing.
-            WaitToChangeScene(null, PauseUI.transform.GetChild(0).gameObject, "ShowPopup", 0.5f, WaitToPause());
+            WaitToChangeScene(null, PauseUI.transform.GetChild(0).gameObject, "ShowPopup", Valuables.POPUP_DELAY_TIME, WaitToPause());
         }
         
     }
@@ -40,16 +40,16 @@ public class GPButtonController : MonoBehaviour {
     public void Restart() {
         switch(GameController.action.gameState) {
             case Valuables.GameState.PAUSE:
-                WaitToChangeScene(Valuables.SCENE_PLAY, PauseUI.transform.GetChild(0).gameObject, "HidePopup", 0.5f);
+                WaitToChangeScene(Valuables.SCENE_PLAY, PauseUI.transform.GetChild(0).gameObject, Valuables.POPUP_HIDE_ANIMATION, Valuables.POPUP_DELAY_TIME);
                 break;
             case Valuables.GameState.WIN:
                 // The win panel's popup is child 1; child 0 is hidden immediately while the popup
                 // animates out.
-                WaitToChangeScene(Valuables.SCENE_PLAY, WinUI.transform.GetChild(1).gameObject, "HidePopup", 0.5f);
+                WaitToChangeScene(Valuables.SCENE_PLAY, WinUI.transform.GetChild(1).gameObject, Valuables.POPUP_HIDE_ANIMATION, Valuables.POPUP_DELAY_TIME);
                 WinUI.transform.GetChild(0).gameObject.SetActive(false);
                 break;
             case Valuables.GameState.LOSE:
-                WaitToChangeScene(Valuables.SCENE_PLAY, GameOverUI.transform.GetChild(0).gameObject, "HidePopup", 0.5f);
+                WaitToChangeScene(Valuables.SCENE_PLAY, GameOverUI.transform.GetChild(0).gameObject, Valuables.POPUP_HIDE_ANIMATION, Valuables.POPUP_DELAY_TIME);
                 break;
         }
     }
@@ -86,7 +86,7 @@ public class GPButtonController : MonoBehaviour {
 
     public void Resume() {
         if(GameController.action.gameState == Valuables.GameState.PAUSE) {
-            WaitToChangeScene(null, PauseUI.transform.GetChild(0).gameObject, "HidePopup", 0.5f, WaitToResume());
+            WaitToChangeScene(null, PauseUI.transform.GetChild(0).gameObject, Valuables.POPUP_HIDE_ANIMATION, Valuables.POPUP_DELAY_TIME, WaitToResume());
         }        
     }
 
@@ -105,14 +105,14 @@ public class GPButtonController : MonoBehaviour {
         CameraMovement.StarPointMoveIndex = -1;
         switch(GameController.action.gameState) {
             case Valuables.GameState.PAUSE:
-                WaitToChangeScene(Valuables.SCENE_SELECTMAP, PauseUI.transform.GetChild(0).gameObject, "HidePopup", 0.5f);
+                WaitToChangeScene(Valuables.SCENE_SELECTMAP, PauseUI.transform.GetChild(0).gameObject, Valuables.POPUP_HIDE_ANIMATION, Valuables.POPUP_DELAY_TIME);
                 break;
             case Valuables.GameState.WIN:
-                WaitToChangeScene(Valuables.SCENE_SELECTMAP, WinUI.transform.GetChild(1).gameObject, "HidePopup", 0.5f);
+                WaitToChangeScene(Valuables.SCENE_SELECTMAP, WinUI.transform.GetChild(1).gameObject, Valuables.POPUP_HIDE_ANIMATION, Valuables.POPUP_DELAY_TIME);
                 WinUI.transform.GetChild(0).gameObject.SetActive(false);
                 break;
             case Valuables.GameState.LOSE:
-                WaitToChangeScene(Valuables.SCENE_SELECTMAP, GameOverUI.transform.GetChild(0).gameObject, "HidePopup", 0.5f);
+                WaitToChangeScene(Valuables.SCENE_SELECTMAP, GameOverUI.transform.GetChild(0).gameObject, Valuables.POPUP_HIDE_ANIMATION, Valuables.POPUP_DELAY_TIME);
                 break;
         }
         
@@ -121,7 +121,7 @@ public class GPButtonController : MonoBehaviour {
     public void NextLevel() {
         CameraMovement.StarPointMoveIndex = PLayerInfo.MapPlayer.Level ;
         if(GameController.action.gameState == Valuables.GameState.WIN) {
-            WaitToChangeScene(Valuables.SCENE_SELECTMAP, WinUI.transform.GetChild(1).gameObject, "HidePopup", 0.5f);
+            WaitToChangeScene(Valuables.SCENE_SELECTMAP, WinUI.transform.GetChild(1).gameObject, Valuables.POPUP_HIDE_ANIMATION, Valuables.POPUP_DELAY_TIME);
             WinUI.transform.GetChild(0).gameObject.SetActive(false);
         } else {
             // Outside the WIN state the scene changes at once, with no popup animation.
@@ -168,7 +168,7 @@ public class GPButtonController : MonoBehaviour {
         GameController.action.gameState = Valuables.GameState.DELAY;
         StoreUI.SetActive(true);
         StoreUI.transform.GetChild(0).gameObject.SetActive(true);
-        yield return new WaitForSeconds(0.5f);
+        yield return new WaitForSeconds(Valuables.POPUP_DELAY_TIME);
         GameController.action.gameState = Valuables.GameState.SHOPPING;
     }
   

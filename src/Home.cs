@@ -131,7 +131,7 @@ public class Home : MonoBehaviour {
 
     public void BRate() {
         Application.OpenURL("https://play.google.com/store/apps/details?id=" + VGLib.vgLib.packageName);
-        PlayerPrefs.SetInt("RATE", 10);
+        PlayerPrefs.SetInt(Valuables.KEY_RATE, 10);
     }
 
     /// <summary>
@@ -328,7 +328,7 @@ public class Home : MonoBehaviour {
         CartUI.SetActive(true);
         CartUI.transform.GetChild(0).gameObject.SetActive(true);
         CartUI.transform.GetChild(3).gameObject.SetActive(false);
-        WaitToDO(0.5f,IEOpenShop());
+        WaitToDO(Valuables.POPUP_DELAY_TIME,IEOpenShop());
         VGLib.vgLib.SendEvent("Store click", "shop-event");
     }
 
